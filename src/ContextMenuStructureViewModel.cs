@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO.Tools;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.IO;
 
@@ -84,7 +85,7 @@ namespace TestContextMenuEditor
                 {
                     using (FileStream fs = File.OpenRead(fileName))
                     {
-                        BinaryFormatter formatter = new BinaryFormatter();
+                        BinaryFormatter formatter = new BinaryFormatter { Binder = new MenuStructureBinder() };
 
                         CustomMenuStructure result = (CustomMenuStructure)formatter.Deserialize(fs);
                         return new ContextMenuStructureViewModel(result);
@@ -93,6 +94,7 @@ namespace TestContextMenuEditor
                 catch (Exception e)
                 {
                     Debug.WriteLine(e.Message);
+                    throw;
                 }
             }
             return new ContextMenuStructureViewModel(new CustomMenuStructure("Root", 1));
@@ -106,6 +108,19 @@ namespace TestContextMenuEditor
                 BinaryFormatter formatter = new BinaryFormatter();
                 formatter.Serialize(fs, menuStructure.EmbeddedStructure);
                 fs.Flush();
+            }
+        }
+        /// <summary>
+        /// Lets a file name only the types of a menu structure, so no other object is made while reading it.
+        /// </summary>
+        private sealed class MenuStructureBinder : SerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                foreach (Type type in new[] { typeof(CustomMenuStructure), typeof(List<CustomMenuStructure>), typeof(CustomMenuStructure[]) })
+                    if (type.FullName == typeName)
+                        return type;
+                throw new SerializationException("Not a menu structure type: " + typeName);
             }
         }
     }

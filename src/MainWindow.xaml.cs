@@ -57,7 +57,16 @@ namespace TestContextMenuEditor
 
             var result = dlg.ShowDialog();
             if (result != null && result.Value)
-                ContextMenuStructureViewModel.Save(dlg.FileName, customMenu);  //We update the internal object in specified file
+            {
+                try
+                {
+                    ContextMenuStructureViewModel.Save(dlg.FileName, customMenu);  //We update the internal object in specified file
+                }
+                catch (Exception ex)
+                {
+                    MessageBox.Show(ex.Message, "Save");
+                }
+            }
         }
 
         public void Load()
@@ -72,7 +81,19 @@ namespace TestContextMenuEditor
             var result = dlg.ShowDialog();
             if (result != null && result.Value)
                fileName = dlg.FileName;
-            customMenu = ContextMenuStructureViewModel.Load(fileName);
+            else if (customMenu != null)
+               return;  //Cancelled: keep the menu being edited
+            try
+            {
+                customMenu = ContextMenuStructureViewModel.Load(fileName);
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message, "Open");
+                if (customMenu == null)
+                    this.Load();  //At start: ask again, cancelling gives a fresh menu
+                return;
+            }
             //Bind items read to our UI to be updated
             grid.DataContext = new System.Collections.ObjectModel.ObservableCollection<ContextMenuStructureViewModel>()
                 { customMenu };

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.IO.Tools;
 using System.Linq;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
 using TestContextMenuEditor;
 using Xunit;
 
@@ -49,19 +51,18 @@ namespace TestContextMenuEditor.Tests
         }
 
         [Fact]
-        public void OpenOfAMissingOrForeignFileGivesAFreshRoot()
+        public void OpenOfAMissingFileGivesAFreshRootAndOfAForeignFileFails()
         {
+            var menu = ContextMenuStructureViewModel.Load(Path.Combine(folder, "missing.dat"));
+            Assert.Equal("Root", menu.Text);
+            Assert.Equal(1u, menu.ID);
+            Assert.Empty(menu.ChildItems);
+
             var foreign = Path.Combine(folder, "notes.dat");
             Directory.CreateDirectory(folder);
-            File.WriteAllText(foreign, "not a menu");
-
-            foreach (var fileName in new[] { Path.Combine(folder, "missing.dat"), foreign })
-            {
-                var menu = ContextMenuStructureViewModel.Load(fileName);
-                Assert.Equal("Root", menu.Text);
-                Assert.Equal(1u, menu.ID);
-                Assert.Empty(menu.ChildItems);
-            }
+            using (var fs = File.Create(foreign))
+                new BinaryFormatter().Serialize(fs, new List<string> { "not a menu" });
+            Assert.Throws<SerializationException>(() => ContextMenuStructureViewModel.Load(foreign));
         }
 
         [Fact]
